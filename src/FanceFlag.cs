@@ -1,0 +1,10 @@
+using UnityEngine;
+
+/// <summary>
+/// Holds only data and has no behaviour of its own.
+/// </summary>
+public class FanceFlag : MonoBehaviour
+{
+
+	public int[] include;
+}

@@ -173,6 +173,7 @@ public class CarShop : MonoBehaviour
         {
             if (index == 6 || index == 7)
             {
+                CarportMain.purchaseId = index == 7 ? 3 : 5;
                 GiftPanel.OpenGiftPanel(index == 7 ? 3 : 5, BuyCar);
             }
         }
@@ -195,6 +196,7 @@ public class CarShop : MonoBehaviour
         {
             if (index == 6 || index == 7)
             {
+                CarportMain.purchaseId = index == 7 ? 3 : 5;
                 GiftPanel.OpenGiftPanel(index == 7 ? 3 : 5, BuyCar);
             }
         }

@@ -15,7 +15,7 @@ public class GiftPanel : MonoBehaviour
     private Action onPurchaseConfirm;
     private Action onClose;
 
-    public static void OpenGiftPanel(int _giftIndex,Action _onPurchaseConfirm,Action _onClose)
+    public static void OpenGiftPanel(int _giftIndex,Action _onPurchaseConfirm,Action _onClose = null)
     {
         GameObject gpObj = NGUITools.AddChild(GameObject.Find("UI Root"), Resources.Load<GameObject>("GiftPanel"));
         gpObj.name = "GiftPanel";

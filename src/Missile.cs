@@ -1,0 +1,43 @@
+using UnityEngine;
+
+/// <summary>
+/// Runs along the track ahead of the car that shot it, faster than any car, and hits the first
+/// other car it reaches: that car is injured unless its shield runs. Then the missile is gone.
+/// </summary>
+public class Missile : TrackFollower
+{
+    public GameObject user;
+    /// <summary>km/h.</summary>
+    public float speed = 400f;
+    /// <summary>How long a hit car stays injured, in seconds.</summary>
+    public float injure = 3f;
+
+    private float launchDistance;
+
+    void Start()
+    {
+        launchDistance = distance;
+    }
+
+    void Update()
+    {
+        if (GameManager.isPaused)
+        {
+            return;
+        }
+        move(speed / 3.6f * Time.deltaTime);
+        foreach (Car car in GameManager.cars)
+        {
+            if (car.gameObject != user && car.distance > launchDistance && car.distance <= distance)
+            {
+                if (car.superTime <= 0)
+                {
+                    car.injureTime = injure;
+                }
+                enabled = false;
+                Destroy(gameObject);
+                return;
+            }
+        }
+    }
+}

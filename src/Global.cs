@@ -80,12 +80,12 @@ public static class Global
 
     public static int money;
     /// <summary>One per rank: 0 locked, 1 open, 2 won.</summary>
-    public static int[] maps = new int[rankCount];
+    public static int[] maps;
     /// <summary>Best time per rank, 0 for none.</summary>
-    public static float[] historys = new float[rankCount];
-    public static int[] history_stars = new int[rankCount];
+    public static float[] historys;
+    public static int[] history_stars;
     /// <summary>Entries are { car index, level }.</summary>
-    public static List<int[]> ownCarList = new List<int[]>();
+    public static List<int[]> ownCarList;
     public static int curCarIndex;
     public static int rankIndex;
     public static int pathIndex;
@@ -98,12 +98,22 @@ public static class Global
 
     static Global()
     {
-        // A new player owns car 1 and has rank 0 open.
+        load();
+    }
+
+    /// <summary>Reads the progress that save wrote and the cars owned; a new player owns car 1 and has rank 0 open.</summary>
+    static void load()
+    {
         if (!PlayerPrefs.HasKey("car1"))
         {
             PlayerPrefs.SetInt("car1", 1);
         }
+        money = 0;
+        maps = new int[rankCount];
         maps[0] = 1;
+        historys = new float[rankCount];
+        history_stars = new int[rankCount];
+        ownCarList = new List<int[]>();
         string[] saved = PlayerPrefs.GetString("race_car").Split(';');
         if (saved.Length == 4)
         {

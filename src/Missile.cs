@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// Runs along the track ahead of the car that shot it, faster than any car, and hits the first
-/// other car it reaches: that car is injured unless its shield runs. Then the missile is gone.
+/// car ahead of the shooter that it reaches: that car is injured unless its shield runs. Then the
+/// missile is gone.
 /// </summary>
 public class Missile : TrackFollower
 {
@@ -12,13 +13,6 @@ public class Missile : TrackFollower
     /// <summary>How long a hit car stays injured, in seconds.</summary>
     public float injure = 3f;
 
-    private float launchDistance;
-
-    void Start()
-    {
-        launchDistance = distance;
-    }
-
     void Update()
     {
         if (GameManager.isPaused)
@@ -26,9 +20,10 @@ public class Missile : TrackFollower
             return;
         }
         move(speed / 3.6f * Time.deltaTime);
+        float userDistance = user.GetComponent<Car>().distance;
         foreach (Car car in GameManager.cars)
         {
-            if (car.gameObject != user && car.distance > launchDistance && car.distance <= distance)
+            if (car.distance > userDistance && car.distance <= distance)
             {
                 if (car.superTime <= 0)
                 {

@@ -68,7 +68,7 @@ public static class Host
         GameObject target = GameObject.Find(words[0]);
         if (target == null || words.Length < 2)
         {
-            Console.WriteLine(target == null ? "no active object " + words[0] : "no method named");
+            Console.WriteLine(target == null ? "no active object " + words[0] : "no method given for " + words[0]);
             return;
         }
         string[] args = words.Skip(2).ToArray();

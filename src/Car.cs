@@ -57,8 +57,8 @@ public class Car : TrackFollower
         if (superTime > 0)
         {
             superTime = Mathf.Max(superTime - dt, 0);
-            Transform shield = transform.Find("defend");
-            if (superTime == 0 && shield != null)
+            Transform shield = superTime == 0 ? transform.Find("defend") : null;
+            if (shield != null)
             {
                 shield.gameObject.SetActive(false);
             }

@@ -124,15 +124,15 @@ public class CarShop : MonoBehaviour
             // "car7".
             case 5:
                 PlayerPrefs.SetInt("car3", 1);
-                Global.ownCarList.Add(new int[] { 2, 1 });
+                if (!hasCar(2)) Global.ownCarList.Add(new int[] { 2, 1 });
                 PlayerPrefs.SetInt("car4", 1);
-                Global.ownCarList.Add(new int[] { 3, 1 });
+                if (!hasCar(3)) Global.ownCarList.Add(new int[] { 3, 1 });
                 PlayerPrefs.SetInt("car5", 1);
-                Global.ownCarList.Add(new int[] { 4, 1 });
+                if (!hasCar(4)) Global.ownCarList.Add(new int[] { 4, 1 });
                 PlayerPrefs.SetInt("car6", 1);
-                Global.ownCarList.Add(new int[] { 5, 1 });
+                if (!hasCar(5)) Global.ownCarList.Add(new int[] { 5, 1 });
                 PlayerPrefs.SetInt("car7", 1);
-                Global.ownCarList.Add(new int[] { 6, 1 });
+                if (!hasCar(6)) Global.ownCarList.Add(new int[] { 6, 1 });
 
                 break;
         }

@@ -226,7 +226,7 @@ public class GameManager : MonoBehaviour
         for (int i = 1; i < enemyCount + 1; i++)
         {
             //创建一个临时的车，随机赋予一个车模
-            GameObject roleTemp = Instantiate(cars_prefab[UnityEngine.Random.Range(0, cars_prefab.Length - 1)]) as GameObject;
+            GameObject roleTemp = Instantiate(cars_prefab[UnityEngine.Random.Range(0, cars_prefab.Length)]) as GameObject;
             roleTemp.AddComponent<CPUCtrl>();
             roleTemp.AddComponent<Sound>();
             roleTemp.AddComponent<Car>();

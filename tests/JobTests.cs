@@ -162,7 +162,7 @@ public class JobTests
     [Fact]
     public void ResultsLeadOnOrBack()
     {
-        NewPlayer();
+        NewPlayer("car2", "car3", "car8");
         Race(0);
         Assert.Equal("下一关", Text("nextOrRestar"));
         Run("gameOverUI press 2", "wait 0.1");
@@ -172,6 +172,10 @@ public class JobTests
         Assert.True(Shown("GiftPanel"));
         Run("GiftPanel Close", "wait 0.1");
         Assert.Equal("CarPort", Application.loadedLevelName);
+        Race(1);
+        Run("gameOverUI press 0");
+        AndroidHost.ReportWatched();
+        Assert.Equal(Enumerable.Range(0, 8), Global.ownCarList.Select(c => c[0]).OrderBy(i => i));
     }
 
     [Fact]

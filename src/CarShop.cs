@@ -143,7 +143,7 @@ public class CarShop : MonoBehaviour
         Global.setRank("CarPort");
     }
 
-    bool hasCar(int index)
+    public static bool hasCar(int index)
     {
         foreach (var c in Global.ownCarList)
         {

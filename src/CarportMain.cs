@@ -110,11 +110,11 @@ public class CarportMain : CarportShow
 		case 3:
 			PlayerPrefs.SetInt ("car8", 1);
 			// Car entries are {index, 1}, with index one below the key number: "car8" becomes 7.
-			if (!Global.ownCarList.Exists (c => c[0] == 7)) Global.ownCarList.Add (new int[]{ 7, 1 });
+			if (!CarShop.hasCar (7)) Global.ownCarList.Add (new int[]{ 7, 1 });
 			break;
 		case 4:
 			PlayerPrefs.SetInt ("car2", 1);
-			if (!Global.ownCarList.Exists (c => c[0] == 1)) Global.ownCarList.Add (new int[]{ 1, 1 });
+			if (!CarShop.hasCar (1)) Global.ownCarList.Add (new int[]{ 1, 1 });
 			break;
 		case 5:
 			
@@ -122,15 +122,15 @@ public class CarportMain : CarportShow
 			// All five cars are granted together, because the bundle is offered while any one of
 			// them is missing.
 			PlayerPrefs.SetInt ("car3", 1);
-			if (!Global.ownCarList.Exists (c => c[0] == 2)) Global.ownCarList.Add (new int[]{ 2, 1 });
+			if (!CarShop.hasCar (2)) Global.ownCarList.Add (new int[]{ 2, 1 });
 			PlayerPrefs.SetInt ("car4", 1);
-			if (!Global.ownCarList.Exists (c => c[0] == 3)) Global.ownCarList.Add (new int[]{ 3, 1 });
+			if (!CarShop.hasCar (3)) Global.ownCarList.Add (new int[]{ 3, 1 });
 			PlayerPrefs.SetInt ("car5", 1);
-			if (!Global.ownCarList.Exists (c => c[0] == 4)) Global.ownCarList.Add (new int[]{ 4, 1 });
+			if (!CarShop.hasCar (4)) Global.ownCarList.Add (new int[]{ 4, 1 });
 			PlayerPrefs.SetInt ("car6", 1);
-			if (!Global.ownCarList.Exists (c => c[0] == 5)) Global.ownCarList.Add (new int[]{ 5, 1 });
+			if (!CarShop.hasCar (5)) Global.ownCarList.Add (new int[]{ 5, 1 });
 			PlayerPrefs.SetInt ("car7", 1);
-			if (!Global.ownCarList.Exists (c => c[0] == 6)) Global.ownCarList.Add (new int[]{ 6, 1 });
+			if (!CarShop.hasCar (6)) Global.ownCarList.Add (new int[]{ 6, 1 });
 			break;
 		default:
 			break;

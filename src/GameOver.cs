@@ -145,15 +145,15 @@ public class GameOver : MonoBehaviour
                 break;
             case 5:
                 PlayerPrefs.SetInt("car3", 1);
-                if (!Global.ownCarList.Exists(c => c[0] == 2)) Global.ownCarList.Add(new int[] { 2, 1 });
+                if (!CarShop.hasCar(2)) Global.ownCarList.Add(new int[] { 2, 1 });
                 PlayerPrefs.SetInt("car4", 1);
-                if (!Global.ownCarList.Exists(c => c[0] == 3)) Global.ownCarList.Add(new int[] { 3, 1 });
+                if (!CarShop.hasCar(3)) Global.ownCarList.Add(new int[] { 3, 1 });
                 PlayerPrefs.SetInt("car5", 1);
-                if (!Global.ownCarList.Exists(c => c[0] == 4)) Global.ownCarList.Add(new int[] { 4, 1 });
+                if (!CarShop.hasCar(4)) Global.ownCarList.Add(new int[] { 4, 1 });
                 PlayerPrefs.SetInt("car6", 1);
-                if (!Global.ownCarList.Exists(c => c[0] == 5)) Global.ownCarList.Add(new int[] { 5, 1 });
+                if (!CarShop.hasCar(5)) Global.ownCarList.Add(new int[] { 5, 1 });
                 PlayerPrefs.SetInt("car7", 1);
-                if (!Global.ownCarList.Exists(c => c[0] == 6)) Global.ownCarList.Add(new int[] { 6, 1 });
+                if (!CarShop.hasCar(6)) Global.ownCarList.Add(new int[] { 6, 1 });
                 break;
 				
         }

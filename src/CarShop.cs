@@ -51,7 +51,7 @@ public class CarShop : MonoBehaviour
         cars = new GameObject[carsPrefab.Length];
         for (int i = 0; i < carsPrefab.Length; i++)
         {
-            cars[i] = (GameObject)GameObject.Instantiate(carsPrefab[i]);
+            cars[i] = GameObject.Instantiate(carsPrefab[i]);
             cars[i].SetActive(false);
             // Instantiate adds "(Clone)" to the name, so the prefab's name is put back.
             cars[i].name = carsPrefab[i].name;

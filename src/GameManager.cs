@@ -209,7 +209,7 @@ public class GameManager : MonoBehaviour
         // If the current car is not in ownCarList, carInfo stays empty and this index throws.
         int carIndex = carInfo[0];
 
-        role = Instantiate(cars_prefab[carIndex]) as GameObject;
+        role = Instantiate(cars_prefab[carIndex]);
         role.AddComponent<RoleCtrl>();
         role.AddComponent<Sound>();
         role.AddComponent<Car>();
@@ -226,7 +226,7 @@ public class GameManager : MonoBehaviour
         for (int i = 1; i < enemyCount + 1; i++)
         {
             //创建一个临时的车，随机赋予一个车模
-            GameObject roleTemp = Instantiate(cars_prefab[UnityEngine.Random.Range(0, cars_prefab.Length)]) as GameObject;
+            GameObject roleTemp = Instantiate(cars_prefab[UnityEngine.Random.Range(0, cars_prefab.Length)]);
             roleTemp.AddComponent<CPUCtrl>();
             roleTemp.AddComponent<Sound>();
             roleTemp.AddComponent<Car>();
@@ -239,7 +239,7 @@ public class GameManager : MonoBehaviour
         {
             cars[i].transform.position = waypoints[i];
 
-            GameObject shadow = Instantiate(this.shadow_prefab) as GameObject;
+            GameObject shadow = Instantiate(this.shadow_prefab);
             // Needs a child named "body" on every car prefab for the shadow to attach to.
             shadow.transform.parent = cars[i].transform.Find("body");
             shadow.transform.localPosition = Vector3.zero;
@@ -275,7 +275,7 @@ public class GameManager : MonoBehaviour
         Vector3[] waypoints = go.GetComponent<Waypoint>().nodes;
         for (int i = 0,len=waypoints.Length; i < len; i++)
         {
-            GameObject coin = Instantiate(this.coin_prefab) as GameObject;
+            GameObject coin = Instantiate(this.coin_prefab);
             coin.transform.position = waypoints[i] + Vector3.up*1;
         }
     }
@@ -329,7 +329,7 @@ public class GameManager : MonoBehaviour
     private static void nos1(GameObject user)
     {
         user.GetComponent<Car>().nos1Time = 5f;
-        GameObject nosObj1 = GameObject.Instantiate(GameManager.me.jiasu_prefab) as GameObject;
+        GameObject nosObj1 = GameObject.Instantiate(GameManager.me.jiasu_prefab);
         nosObj1.transform.parent = user.transform;
         nosObj1.transform.localPosition = Vector3.zero;
         nosObj1.transform.localEulerAngles = Vector3.zero;
@@ -340,7 +340,7 @@ public class GameManager : MonoBehaviour
     private static void nos2(GameObject user)
     {
         user.GetComponent<Car>().nos2Time = 5f;
-        GameObject nosObj2 = GameObject.Instantiate(GameManager.me.jiasu_prefab) as GameObject;
+        GameObject nosObj2 = GameObject.Instantiate(GameManager.me.jiasu_prefab);
         nosObj2.transform.parent = user.transform;
         nosObj2.transform.localPosition = Vector3.zero;
         nosObj2.transform.localEulerAngles = Vector3.zero;
@@ -349,7 +349,7 @@ public class GameManager : MonoBehaviour
 
     private static void shot(GameObject user)
     {
-        GameObject obj = GameObject.Instantiate(GameManager.me.missile_prefab) as GameObject;
+        GameObject obj = GameObject.Instantiate(GameManager.me.missile_prefab);
         Missile m = obj.GetComponent<Missile>();
         m.user = user;
         Car c = user.GetComponent<Car>();
@@ -368,7 +368,7 @@ public class GameManager : MonoBehaviour
     private static void speedUp(GameObject user)
     {
         user.GetComponent<Car>().highSpeedTime = 5f;
-        GameObject wuDi = GameObject.Instantiate(GameManager.me.wudi_prefab) as GameObject;
+        GameObject wuDi = GameObject.Instantiate(GameManager.me.wudi_prefab);
         wuDi.transform.parent = user.transform;
         wuDi.transform.localPosition = Vector3.zero;
         wuDi.transform.localEulerAngles = Vector3.zero;
@@ -377,7 +377,7 @@ public class GameManager : MonoBehaviour
 
     public static void jiasu(GameObject user, float time)
     {
-        GameObject shoot = GameObject.Instantiate(GameManager.me.jiasu_prefab) as GameObject;
+        GameObject shoot = GameObject.Instantiate(GameManager.me.jiasu_prefab);
         shoot.transform.parent = user.transform;
         shoot.transform.localPosition = Vector3.zero;
         shoot.transform.localEulerAngles = Vector3.zero;
@@ -387,7 +387,7 @@ public class GameManager : MonoBehaviour
 
     private static void putDonwBomb(GameObject user)
     {
-        GameObject obj = GameObject.Instantiate(GameManager.me.bomb_prefab) as GameObject;
+        GameObject obj = GameObject.Instantiate(GameManager.me.bomb_prefab);
         Bomb b = obj.GetComponent<Bomb>();
         obj.transform.position = user.transform.position;
         b.user = user;
@@ -403,7 +403,7 @@ public class GameManager : MonoBehaviour
         Transform gb = c.gameObject.transform.Find("defend");
         if (gb == null)
         {
-            GameObject defendObj = GameObject.Instantiate(GameManager.me.defend_prefab) as GameObject;
+            GameObject defendObj = GameObject.Instantiate(GameManager.me.defend_prefab);
             defendObj.transform.parent = c.gameObject.transform;
             defendObj.transform.localPosition = defendPos;
             defendObj.transform.localEulerAngles = Vector3.zero;

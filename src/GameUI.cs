@@ -285,7 +285,7 @@ public class GameUI : MonoBehaviour
             }
         }
 
-        this.label_rank.text = ((int)(role.rank + 1)).ToString();
+        this.label_rank.text = (role.rank + 1).ToString();
     }
 
     void UpdateItem()

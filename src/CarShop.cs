@@ -66,9 +66,8 @@ public class CarShop : MonoBehaviour
 
     void Update()
     {
-        float min = 0.5f;
         // Counts up from 0 and stops at 0.5 seconds.
-        showTime = Mathf.Min(showTime + Time.deltaTime, min);
+        showTime = Mathf.Min(showTime + Time.deltaTime, 0.5f);
     }
 
     public void buyButtonClick(GameObject button)

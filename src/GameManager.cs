@@ -215,13 +215,12 @@ public class GameManager : MonoBehaviour
         role.AddComponent<Car>();
         cars[0] = role.GetComponent<Car>();
 
-        int curCarAttrIndex = carInfo[0];
         int curCarLevelIndex = carInfo[1];
         // Player stats scale with the owned car's level (carInfo[1]); rivals get only a flat
         // enemySpeed.
-        cars[0].speed_max = Global.carInfos[curCarAttrIndex].getCurSpeed(curCarLevelIndex);
-        cars[0].a = Global.carInfos[curCarAttrIndex].getCurA(curCarLevelIndex);
-        cars[0].sensitivity = Global.carInfos[curCarAttrIndex].getCurCtrl(curCarLevelIndex);
+        cars[0].speed_max = Global.carInfos[carIndex].getCurSpeed(curCarLevelIndex);
+        cars[0].a = Global.carInfos[carIndex].getCurA(curCarLevelIndex);
+        cars[0].sensitivity = Global.carInfos[carIndex].getCurCtrl(curCarLevelIndex);
 
         for (int i = 1; i < enemyCount + 1; i++)
         {
@@ -395,9 +394,8 @@ public class GameManager : MonoBehaviour
 
     private static void defend(GameObject user)
     {
-        float superTime = 10;
         Car c = user.GetComponent<Car>();
-        c.superTime = superTime;
+        c.superTime = 10;
         // The shield object is made once, named "defend", and reused on later pickups by
         // reactivating it.
         Transform gb = c.gameObject.transform.Find("defend");

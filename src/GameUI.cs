@@ -11,10 +11,6 @@ public class GameUI : MonoBehaviour
 
     public static GameUI me;
 
-    static GameUI()
-    {
-    }
-
     public GameObject gameUI;
     public GameObject pauseUI;
     public GameObject maskUI;
@@ -239,8 +235,7 @@ public class GameUI : MonoBehaviour
 
     private void UpdateSpeed()
     {
-        int x = (int)(role.speed);
-        this.label_speed_num.text = x.ToString();
+        this.label_speed_num.text = ((int)role.speed).ToString();
     }
 
     void UpdateRound()

@@ -376,12 +376,12 @@ public class GameManager : MonoBehaviour
 
     public static void jiasu(GameObject user, float time)
     {
-        GameObject shoot = GameObject.Instantiate(GameManager.me.jiasu_prefab);
-        shoot.transform.parent = user.transform;
-        shoot.transform.localPosition = Vector3.zero;
-        shoot.transform.localEulerAngles = Vector3.zero;
+        GameObject jiasuObj = GameObject.Instantiate(GameManager.me.jiasu_prefab);
+        jiasuObj.transform.parent = user.transform;
+        jiasuObj.transform.localPosition = Vector3.zero;
+        jiasuObj.transform.localEulerAngles = Vector3.zero;
 
-        GameObject.Destroy(shoot, time);
+        GameObject.Destroy(jiasuObj, time);
     }
 
     private static void putDonwBomb(GameObject user)

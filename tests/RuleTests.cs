@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using static Play;
 
-/// <summary>The rules and error paths that the jobs rest on, by part.</summary>
+/// <summary>The rules and error paths that the screens and the race rest on, by part.</summary>
 public class GarageRules
 {
     [Fact]

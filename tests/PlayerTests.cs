@@ -3,8 +3,8 @@ using UnityEngine;
 using Xunit;
 using static Play;
 
-/// <summary>One short test a job, run through the levels and commands of the start.</summary>
-public class JobTests
+/// <summary>One short test for each thing that a player can do, run through the levels and commands of the start.</summary>
+public class PlayerTests
 {
     [Fact]
     public void Garage()
